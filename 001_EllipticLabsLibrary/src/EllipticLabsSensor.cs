@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Brimerix.UiCommon;
-using static EllipticLabsPRCInterop;
+using static EllipticLabsLibrary.EllipticLabsPRCInterop;
 
 namespace EllipticLabsLibrary
 {

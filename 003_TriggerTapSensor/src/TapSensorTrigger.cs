@@ -91,7 +91,7 @@ namespace TriggerTapSensor
 
         public Task Stop()
         {
-            Logger.Log(level_enum.Info, "Trigger " + TriggerName + " starting");
+            Logger.Log(level_enum.Info, "Trigger " + TriggerName + " stopping");
             return Task.Run(() =>
             {
                 Logger.LogFunction();
@@ -194,6 +194,11 @@ namespace TriggerTapSensor
         {
             Logger.Log(level_enum.Warning, String.Format($"Sensor state changed. OK:{ok}"));
             StateChanged?.Invoke(ok);
+            // A sensor that fails while running is no longer Healthy: that is a runtime failure.
+            if (!ok && sensor?.Healthy == false)
+            {
+                RuntimeFailure?.Invoke();
+            }
         }
     }
 }
