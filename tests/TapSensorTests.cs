@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using MagicMove.Triggers;
 using TriggerTapSensor;
 using UnisonPluginSDK;
 using Xunit;
@@ -34,22 +35,31 @@ namespace Tests
         }
 
         [Fact]
-        public async Task TriggerStartsRaisesTapsAndStops()
+        public async Task HandlerStartsRaisesTapsReportsARestartAndStops()
         {
-            var trigger = new TapSensorTrigger();
-            var ready = new TaskCompletionSource<bool>();
+            var handler = new MagicMoveTriggerHandler();
+            var ok = new TaskCompletionSource<bool>();
+            var restart = new TaskCompletionSource<bool>();
             var tapped = new TaskCompletionSource<bool>();
-            trigger.StateChanged += ok => { if (ok) ready.TrySetResult(true); };
-            trigger.Triggered += () => tapped.TrySetResult(true);
+            handler.TapStatusChanged += code =>
+            {
+                if (code == MagicMoveTriggersStatusCode.Ok) ok.TrySetResult(true);
+                if (code == MagicMoveTriggersStatusCode.Restart) restart.TrySetResult(true);
+            };
+            handler.TapTriggered += () => tapped.TrySetResult(true);
 
-            Assert.True(await trigger.Start());
-            await Within(ready);
-            Assert.True(await trigger.DebugSimulationMode(true));
-            Assert.True(await trigger.PassDataFromDevice(Data));
+            Assert.True(await handler.StartTap());
+            await Within(ok);
+            Assert.True(await handler.SetTapSimulationMode(true));
+            Assert.True(await handler.SendData(Data));
             await Within(tapped);
 
-            await trigger.Stop();
-            Assert.False(trigger.Active);
+            await WithService("ELABS_SERVICE_DOWN", "1", async () =>
+            {
+                Assert.False(await handler.SendData(Data));
+                await Within(restart);
+            });
+            await handler.StopTap();
         }
 
         [Fact]

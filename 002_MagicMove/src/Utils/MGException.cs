@@ -9,10 +9,11 @@ namespace MagicMove.Utils
     public static class MGException
     {
         /// <summary>
-        /// Empty body, so exceptions passed here are discarded without logging.
+        /// Logs the exception with the view model and method it came from.
         /// </summary>
         public static void Handle(Exception ex, string vm, string method)
         {
+            Logger.Log(level_enum.err, $"{vm}.{method}: {ex}");
         }
     }
 }

@@ -3,7 +3,6 @@ using MagicMove.Models;
 using MagicMove.MVVM;
 using MagicMove.Services;
 using MagicMove.Utils;
-using MagicMove.ViewModels.Behaviors;
 using PluginInterfaces;
 using System;
 using System.Windows;

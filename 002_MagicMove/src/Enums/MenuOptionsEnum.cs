@@ -1,0 +1,14 @@
+namespace MagicMove.Enums
+{
+    /// <summary>
+    /// The entries of the hamburger menu.
+    /// </summary>
+    public enum MenuOptionsEnum
+    {
+        AddToPhone,
+        OpenGallery,
+        OpenSettings,
+        OpenSupport,
+        HowItWorks
+    }
+}
