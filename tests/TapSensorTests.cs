@@ -77,12 +77,15 @@ namespace Tests
         {
             var trigger = new TapSensorTrigger();
             var wrapper = new TriggerObject(trigger) { Started = true };
+            var ready = new TaskCompletionSource<bool>();
             var tapped = new TaskCompletionSource<TriggerObject>();
             var failed = new TaskCompletionSource<bool>();
+            trigger.StateChanged += ok => { if (ok) ready.TrySetResult(true); };
             wrapper.Triggered += item => tapped.TrySetResult(item);
             trigger.RuntimeFailure += () => failed.TrySetResult(true);
 
             Assert.True(await trigger.Start());
+            await Within(ready);
             Assert.True(await trigger.DebugSimulationMode(true));
             Assert.True(await trigger.PassDataFromDevice(Data));
             Assert.Same(wrapper, await Within(tapped));
