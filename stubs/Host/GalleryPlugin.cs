@@ -1,6 +1,6 @@
 // Stands in for the host's gallery plug-in: the phone is played by two folders on this PC, the
 // photos received from it and the files sent to it. A phone counts as paired while the first
-// folder exists.
+// folder exists, and the connection status is raised again when it appears or goes.
 using Brimerix.UiCommon;
 using Microsoft.Win32;
 using PluginInterfaces;
@@ -35,6 +35,17 @@ namespace Host
             SystemEvents.UserPreferenceChanged += (sender, e) => Application.Current.Dispatcher.InvokeAsync(RaiseDarkMode);
             NetworkChange.NetworkAvailabilityChanged += (sender, e) =>
                 Application.Current.Dispatcher.InvokeAsync(() => ConnectionStatusChanged?.Invoke(GetConnectionStatus()));
+            // The phone is paired or unpaired when its photos folder appears or goes: checked once
+            // a second.
+            bool paired = IsPaired;
+            new DispatcherTimer(TimeSpan.FromSeconds(1), DispatcherPriority.Background, (sender, e) =>
+            {
+                if (IsPaired != paired)
+                {
+                    paired = !paired;
+                    ConnectionStatusChanged?.Invoke(GetConnectionStatus());
+                }
+            }, Application.Current.Dispatcher);
         }
 
         public bool IsPaired => Directory.Exists(_phonePhotos);

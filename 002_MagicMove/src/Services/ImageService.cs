@@ -8,12 +8,13 @@ namespace MagicMove.Services
 {
     /// <summary>
     /// Lists the photos received from the phone, newest first, and raises the list again when
-    /// files come or go in their folder.
+    /// files come or go in their folder, or when the phone is paired or unpaired.
     /// </summary>
     class ImageService
     {
         private static readonly string[] _extensions = { ".jpg", ".jpeg", ".png" };
         private FileSystemWatcher _watcher;
+        private bool? _isPaired;
 
         public static ImageService Instance { get; } = new ImageService();
 
@@ -22,11 +23,31 @@ namespace MagicMove.Services
 
         public void Init()
         {
-            OnPaired?.Invoke(GalleryProxy.Instance.IsPaired);
+            if (_isPaired == null)
+            {
+                // Each connection status reads the pairing again; only a change raises it.
+                GalleryProxy.Instance.OnConnection += status =>
+                {
+                    if (GalleryProxy.Instance.IsPaired != _isPaired)
+                    {
+                        ListPhotos();
+                    }
+                };
+            }
+            ListPhotos();
+        }
+
+        private void ListPhotos()
+        {
+            _isPaired = GalleryProxy.Instance.IsPaired;
+            OnPaired?.Invoke(_isPaired.Value);
 
             string folder = GalleryProxy.Instance.ReceivedPhotosFolder;
             if (!Directory.Exists(folder))
             {
+                // A watcher on a removed folder sees nothing of a new one under its name.
+                _watcher?.Dispose();
+                _watcher = null;
                 OnFileUpdate?.Invoke(new List<PhotoModel>());
                 return;
             }
@@ -44,10 +65,11 @@ namespace MagicMove.Services
 
         private void UpdateFiles(string folder)
         {
-            // The watcher raises on pool threads; one list is made at a time.
+            // The watcher raises on pool threads; one list is made at a time. A folder just
+            // removed lists nothing.
             lock (this)
             {
-                List<PhotoModel> photos = Directory.EnumerateFiles(folder)
+                List<PhotoModel> photos = (Directory.Exists(folder) ? Directory.EnumerateFiles(folder) : Enumerable.Empty<string>())
                     .Where(path => _extensions.Contains(Path.GetExtension(path).ToLower()))
                     .Select(path => new FileModel(path, File.GetCreationTime(path)))
                     .OrderByDescending(file => file.CreatedDateTime)
