@@ -48,10 +48,8 @@ namespace MagicMove.Services
                 // A watcher on a removed folder sees nothing of a new one under its name.
                 _watcher?.Dispose();
                 _watcher = null;
-                OnFileUpdate?.Invoke(new List<PhotoModel>());
-                return;
             }
-            if (_watcher == null)
+            else if (_watcher == null)
             {
                 _watcher = new FileSystemWatcher(folder);
                 _watcher.Created += (sender, e) => UpdateFiles(folder);
