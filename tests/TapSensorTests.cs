@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using EllipticLabsLibrary;
 using MagicMove.Triggers;
 using TriggerTapSensor;
 using UnisonPluginSDK;
@@ -70,6 +71,17 @@ namespace Tests
             await WithService("ELABS_SERVICE_VERSION", "10001.0", async () => Assert.False(await trigger.Start()));
             Assert.False(trigger.Active);
             Assert.False(await trigger.PassDataFromDevice(Data));
+        }
+
+        [Fact]
+        public void SensorOpensAgainAfterAClose()
+        {
+            using (var sensor = new EllipticLabsSensor())
+            {
+                Assert.True(sensor.Open());
+                Assert.True(sensor.Close());
+                Assert.True(sensor.Open());
+            }
         }
 
         [Fact]

@@ -644,7 +644,7 @@ namespace EllipticLabsLibrary
                     }
                     else
                     {
-                        Logger.Log(level_enum.err, "Failed to start tap service. Error code: 0x" + HEX(status));
+                        Logger.Log(level_enum.err, "Failed to start tap service. Error code: " + HEX(status));
                     }
                     _Started = OpState.Fail;
                     UpdateComponentState();
@@ -695,6 +695,7 @@ namespace EllipticLabsLibrary
                 if (status == 0)  //S_OK
                 {
                     Logger.Log("Stopped successfully");
+                    _Started = OpState.No;
                     return true;
                 }
                 else
