@@ -15,6 +15,7 @@ namespace Tests
         private class GalleryPlugin : IGalleryPlugin
         {
             public event Action<ConnectionStatus> ConnectionStatusChanged;
+            public void Raise(ConnectionStatus status) => ConnectionStatusChanged?.Invoke(status);
             public event Action<TransferStatus> TransferStatusChanged;
             public event Action<bool> DarkModeChanged;
 
@@ -25,7 +26,7 @@ namespace Tests
             public void CancelUpload() { }
             public void RefreshWebRTC() { }
             public void NotifyUIOpened() { }
-            public bool IsPaired => true;
+            public bool IsPaired { get; set; } = true;
             public string ReceivedPhotosFolder => "";
         }
 
@@ -44,6 +45,30 @@ namespace Tests
             snackbar.SetUnsupported(2);
             Assert.Equal(string.Format(Resource.snack_unsupported, 2), snackbar.Message);
             Assert.Equal(Resource.snack_link, snackbar.Link);
+        }
+
+        [Fact]
+        public void PairingScreenComesBackAfterFirstRunAndPermissionsWhileUnpaired()
+        {
+            var plugin = new GalleryPlugin { IsPaired = false };
+            GalleryProxy.Create(plugin);
+            Settings.Default.IsFirstRun = true;
+            var main = new MainViewModel();
+            Assert.NotNull(main.HowItWorksViewModel);
+            // Raises the pairing, then fails to list: photos need WPF, which Mono lacks.
+            Record.Exception(() => ImageService.Instance.Init());
+
+            main.FTUViewModel.LetsStartCommand.Execute(null);
+            Assert.True(main.IsPairVisible);
+            plugin.Raise(new ConnectionStatus());
+            Assert.True(main.IsPairVisible);
+
+            // Permissions cover pairing, for as many statuses as they stay pending.
+            plugin.Raise(new ConnectionStatus { PeerStatus = PeerConnectionStatus.PendingPermissions });
+            plugin.Raise(new ConnectionStatus { PeerStatus = PeerConnectionStatus.PendingPermissions });
+            Assert.False(main.IsPairVisible);
+            plugin.Raise(new ConnectionStatus());
+            Assert.True(main.IsPairVisible);
         }
 
         [Fact]

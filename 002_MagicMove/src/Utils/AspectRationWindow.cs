@@ -30,7 +30,7 @@ namespace MagicMove.Utils
         /// </summary>
         public static class WS
         {
-            public static readonly long
+            public const long
                 WS_BORDER = 0x00800000L,
                 WS_CAPTION = 0x00C00000L,
                 WS_CHILD = 0x40000000L,

@@ -241,13 +241,13 @@ namespace MagicMove.ViewModels
                     IsSnackbarVisible = false;
                     break;
                 case StatusBarEnum.TransferDone:
-                    // Every TransferDone adds another Elapsed handler to the same timer. The
-                    // handlers pile up, and each one runs on every tick.
                     _statusBarCloseTimer.Interval = 5000;
                     // Elapsed runs on a thread-pool thread, so the bound properties are changed
-                    // through the UI dispatcher.
-                    _statusBarCloseTimer.Elapsed += delegate
+                    // through the UI dispatcher. Each handler removes itself, so none pile up.
+                    ElapsedEventHandler onElapsed = null;
+                    onElapsed = delegate
                     {
+                        _statusBarCloseTimer.Elapsed -= onElapsed;
                         _statusBarCloseTimer.Stop();
                         _statusBarCloseTimer.Enabled = false;
                         Application.Current.Dispatcher.Invoke(delegate
@@ -257,6 +257,7 @@ namespace MagicMove.ViewModels
                             IsSnackbarVisible = false;
                         });
                     };
+                    _statusBarCloseTimer.Elapsed += onElapsed;
                     _statusBarCloseTimer.Start();
                     break;
                 default:

@@ -20,7 +20,8 @@ namespace MagicMove.ViewModels
         #region Attribute
 
         /// <summary>
-        /// Pairing screen owed but held back, because first run or permissions is on top.
+        /// Pairing screen owed while the phone is unpaired; held back while first run or
+        /// permissions is on top.
         /// </summary>
         private bool _pendingPairScreen = false;
         /// <summary>
@@ -217,7 +218,7 @@ namespace MagicMove.ViewModels
             }
             else
             {
-                _pendingPairScreen = IsPairVisible;
+                _pendingPairScreen |= IsPairVisible;
                 IsPairVisible = false;
             }
         }
@@ -242,7 +243,6 @@ namespace MagicMove.ViewModels
             else if (_pendingPairScreen)
             {
                 IsPairVisible = true;
-                _pendingPairScreen = false;
             }
         }
 
