@@ -68,8 +68,8 @@ namespace TriggerTapSensor
                         catch (Exception ex)
                         {
                             failure = ex.Message;
-                            // The instance created before the throw is dropped without Dispose
-                            // here, unlike the failed-Open branch.
+                            // Like the failed-Open branch, a sensor whose Open threw is disposed.
+                            sensor?.Dispose();
                             sensor = null;
                         }
                     }
@@ -87,7 +87,7 @@ namespace TriggerTapSensor
             });
         }
 
-        public bool Active => sensor != null && sensor.Active;
+        public bool Active => sensor?.Active == true;
 
         public Task Stop()
         {
@@ -130,7 +130,7 @@ namespace TriggerTapSensor
         public string Version
         {
             // Returns an empty string when no sensor is open.
-            get => sensor != null ? sensor.Version : "";
+            get => sensor?.Version ?? "";
         }
 
         public Task<bool> DebugSimulationMode(bool on)
@@ -171,16 +171,22 @@ namespace TriggerTapSensor
         public Task<bool> PassDataFromDevice(byte[] data)
         {
             Logger.LogFunction();
+            EllipticLabsSensor safeSensor = null;
             return Task.Run(() =>
             {
-                // Returns false when not started instead of throwing.
-                if (sensor == null)
+                // Copied under the lock like in DebugSimulationMode, so a Stop in between can't
+                // null it. Returns false when not started instead of throwing.
+                lock (this)
+                {
+                    safeSensor = sensor;
+                }
+                if (safeSensor == null)
                 {
                     Logger.Log(level_enum.Info, "Cannot pass data to the sensor service");
                     return false;
                 }
 
-                return sensor.PassDataFromDevice(data);
+                return safeSensor.PassDataFromDevice(data);
             });
         }
 
