@@ -198,7 +198,7 @@ namespace TriggerTapSensor
 
         private void Sensor_OnStateChanged(bool ok)
         {
-            Logger.Log(level_enum.Warning, String.Format($"Sensor state changed. OK:{ok}"));
+            Logger.Log(level_enum.Warning, $"Sensor state changed. OK:{ok}");
             StateChanged?.Invoke(ok);
             // A sensor that fails while running is no longer Healthy: that is a runtime failure.
             if (!ok && sensor?.Healthy == false)

@@ -119,9 +119,9 @@ namespace MagicMove.Models
                     // cropping fails.
                     if (_thumbnail == null)
                     {
-                        int range = Convert.ToInt32(Math.Min(_image.PixelWidth, _image.PixelHeight));
-                        int offsetX = Convert.ToInt32((_image.PixelWidth - range) / 2);
-                        int offsetY = Convert.ToInt32((_image.PixelHeight - range) / 2);
+                        int range = Math.Min(_image.PixelWidth, _image.PixelHeight);
+                        int offsetX = (_image.PixelWidth - range) / 2;
+                        int offsetY = (_image.PixelHeight - range) / 2;
                         _thumbnail = new CroppedBitmap(_image, new Int32Rect(offsetX, offsetY, range, range));
                     }
                     return _thumbnail;

@@ -195,7 +195,7 @@ namespace MagicMove.Utils
         public void DragMoveWhileMax()
         {
             myHWND = new WindowInteropHelper(this).Handle;
-            SendMessage(myHWND, WM_SYSCOMMAND, (IntPtr)0xF012, (IntPtr)0);
+            SendMessage(myHWND, WM_SYSCOMMAND, (IntPtr)0xF012, IntPtr.Zero);
             // SendMessage is synchronous, so the button-up is sent only after the system command
             // has been handled.
             SendMessage(myHWND, WM_LBUTTONUP, IntPtr.Zero, IntPtr.Zero);
